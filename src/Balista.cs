@@ -153,7 +153,7 @@ public class Balista : MonoBehaviour, IPoolObject
 
 	private void OnStateChanged(GameState prevState, GameState newState)
 	{
-		if (newState == GameState.Start)
+		if (newState == GameState.NotStarted)
 		{
 			gameObject.SetActive(false);
 		}

@@ -94,7 +94,7 @@ public class Character : ScriptableObject
         // needs 25 to advance. Assigning through the property writes the loaded value back.
         curLevel = PlayerPrefs.GetInt(CharacterName + "level");
 
-        CurrentExp = PlayerPrefs.GetInt(CharacterName + "_expCurrent");
+        CurrentExp = PlayerPrefs.GetInt(name + "_expCurrent");
         ShiftExp = PlayerPrefs.GetInt(CharacterName + "_expToLvlShift");
         // This must run after ShiftExp is loaded.
         ExpToLevel = ExpToLevelUp[ShiftExp, 0];

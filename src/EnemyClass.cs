@@ -285,7 +285,7 @@ public class EnemyClass : MonoBehaviour, IPoolObject
                 }
             }
             // Only these three projectile types count toward the hit total.
-            if (playerProj.Type == ProjectyleType.DefaultArrow || playerProj.Type == ProjectyleType.Hammer|| playerProj.Type == ProjectyleType.Fireball)
+            if (playerProj.Type == ProjectyleType.Arrow || playerProj.Type == ProjectyleType.Hammer|| playerProj.Type == ProjectyleType.Fireball)
             {
                 EventManagerScript.TotalHits++;
             }

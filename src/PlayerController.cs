@@ -45,12 +45,12 @@ public class PlayerController : MonoBehaviour {
         {
             return score;
         }
-        // Outside the Start state every assignment writes LastScore and possibly BestScore to
+        // Outside the NotStarted state every assignment writes LastScore and possibly BestScore to
         // PlayerPrefs, including the reset to 0 at round start.
         set
         {
             score = value;
-            if(GameManager.Instance.StateManager.CurrentState != GameState.Start ) {
+            if(GameManager.Instance.StateManager.CurrentState != GameState.NotStarted ) {
                 SaveScore();
             }
 
@@ -423,11 +423,11 @@ public class PlayerController : MonoBehaviour {
     }
 
     /// <summary>
-    /// Ignored during Start state and while invincible or blinking; projectiles can be dodged with
+    /// Ignored during the NotStarted state and while invincible or blinking; projectiles can be dodged with
     /// chance Evasion (0 to 1), body contact cannot.
     /// </summary>
     public void OnTriggerEnter2D(Collider2D collision) {
-        if(Class != null && GameManager.Instance.StateManager.CurrentState != GameState.Start) {
+        if(Class != null && GameManager.Instance.StateManager.CurrentState != GameState.NotStarted) {
             if(isInvincible || isBlinking) {
                 return;
             }

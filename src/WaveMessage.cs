@@ -7,7 +7,7 @@ public class WaveMessage : MonoBehaviour
      [SerializeField]
      private UILabel _waveText; 
 
-     private void Start()
+     private void Awake()
      {
           _waveText.enabled = false;
      }
@@ -42,7 +42,7 @@ public class WaveMessage : MonoBehaviour
      /// The key names localized text used as a format string filled from values; the label and fade
      /// both last time seconds.
      /// </summary>
-     public IEnumerator ShowMessage(string key, float time, params object[] values)
+     public IEnumerator ShowMessage(string key, float time = 2f, params object[] values)
      { 
           _waveText.enabled = true;
           _waveText.GetComponent<TweenAlpha>().duration = time;

@@ -5,7 +5,16 @@ public enum GameState : int
 {
 	NotStarted = 0,
 	InProgress = 1,
-	Pause = 2
+	Pause = 2,
+	Resume = 3
+}
+
+/// <summary>
+/// Scene build indices: 3 is the battle scene.
+/// </summary>
+public enum Levels : int
+{
+	Game = 3
 }
 
 public enum GameResult : int 

@@ -1,0 +1,4 @@
+/// <summary>
+/// Marker for the scripts of pooled objects.
+/// </summary>
+public interface IPoolObject {}
