@@ -65,7 +65,7 @@ public static class Prefabs
             typeof(SpriteRenderer), typeof(BubbleScript)));
         var levelUpAnim = Inactive(Object("levelUpAnim", player, typeof(Animator), "controller", Assets.Once("levelUp", 1.5f, "DisableObject"),
             typeof(SpriteRenderer), typeof(LevelUpAnimScript)));
-        return Add(player, typeof(PlayerController), "Bubble", bubble, "levelUpAnim", levelUpAnim);
+        return Add(player, typeof(PlayerController), "Bubble", bubble, "levelUpAnim", levelUpAnim, "SkillCost", 150f, "SuperSkillCost", 300f, "scoreModifer", 1f);
     }
 
     /// <summary>The project's layer settings: the hero's own projectiles pass him, reflected ones pass the

@@ -10,8 +10,9 @@ public static class Scenes
     public static readonly Character[] Heroes = Assets.Heroes();
 
     static GameObject Label(string name, GameObject parent, string text = "") => Object(name, parent, typeof(UILabel), "text", text);
-    static GameObject Button(string name, GameObject parent) => Object(name, parent, typeof(UIButton));
-    static GameObject Touch(string name, GameObject parent) => Object(name, parent, typeof(UIButton), typeof(UIEventTrigger));
+    /// <summary>A button with its caption, its name, so that `show` lists the buttons a user can tap.</summary>
+    static GameObject Button(string name, GameObject parent) => Object(name, parent, typeof(UIButton), typeof(UILabel), "text", name);
+    static GameObject Touch(string name, GameObject parent) => Add(Button(name, parent), typeof(UIEventTrigger));
     static GameObject Interface() => Object("UICamera", null, typeof(Camera), typeof(UICamera));
 
     /// <summary>Scene 1: the main menu, hero choice, the level-up form and the rate-us screen.</summary>
@@ -20,7 +21,7 @@ public static class Scenes
         var ui = Interface();
         var blackScreen = Object("blackScreen", ui, typeof(TweenAlpha), "duration", 0.5f);
         var mainScreen = Object("mainScreen", ui);
-        var playButton = Object("playButton", mainScreen, typeof(UIButton), typeof(UISpriteAnimation), "namePrefix", "play.");
+        var playButton = Add(Button("playButton", mainScreen), typeof(UISpriteAnimation), "namePrefix", "play.");
         playButton.GetComponent<UISpriteAnimation>().enabled = false;
         var playButtonLabel = Label("playButtonLabel", mainScreen, "Play");
         var toggles = new[] { "soundOnButton", "soundOffButton", "musicOnButton", "musicOffButton" }.Select(n => Inactive(Button(n, mainScreen))).ToArray();
