@@ -25,6 +25,7 @@ public static class Program
     {
         Engine.Reset();
         Prefabs.SetLayers();
+        Scenes.Heroes = Assets.Heroes();
         Engine.Build(Prefabs.Register);
         Engine.Scenes[1] = Scenes.Menu;
         Engine.Scenes[2] = Scenes.Loading;
@@ -78,12 +79,14 @@ public static class Program
         var world = Engine.World().ToList();
         foreach (var label in world.SelectMany(g => g.GetComponents<UILabel>()).Where(l => l.enabled))
             output.WriteLine("label " + label.name + ": " + label.text);
-        foreach (var sprite in world.Where(g => g.GetComponent<SpriteRenderer>() != null))
+        foreach (var sprite in world.Where(g => g.GetComponent<SpriteRenderer>() != null || g.GetComponent<UISprite>() != null))
         {
             var scripts = sprite.GetComponents<MonoBehaviour>().Where(b => b.GetType().Assembly == typeof(GameManager).Assembly);
             var animator = sprite.GetComponent<Animator>();
             output.WriteLine("sprite " + sprite.name + " [" + string.Join(", ", scripts.Select(s => s.GetType().Name)) + "] "
                 + sprite.transform.position + (animator != null && animator.current != null ? " " + animator.current.name : ""));
         }
+        foreach (var camera in world.SelectMany(g => g.GetComponents<Camera>()).Where(c => c.enabled))
+            output.WriteLine("camera " + camera.name + " " + camera.transform.position + " " + camera.rect + " size " + camera.orthographicSize);
     }
 }
