@@ -19,15 +19,21 @@ public static class Prefabs
     static GameObject Pool(string name, GameObject pooled, int capacity) =>
         Object(name, null, typeof(ObjectPool), "poolObject", Pooled(pooled), "poolCapacity", capacity);
 
+    /// <summary>A catapult: its circle is its range, on a layer that sees goblins only.</summary>
+    static GameObject Catapult(string name, GameObject parent, float x) =>
+        Tagged(At(Object(name, parent, typeof(Animator), "controller", Assets.Catapult(), typeof(SpriteRenderer),
+            typeof(CircleCollider2D), "radius", 4f, typeof(Catapult), "spread", 0.3f, "dmg", 3), x, -0.3f), "Untagged", RangeLayer);
+
+    /// <summary>The builder's fort: a keep with a catapult, so that it goes with it when the menu loads,
+    /// its wall, two towers and two more catapults.</summary>
     static GameObject Fort()
     {
-        var fort = Object("fort", null, typeof(SpriteRenderer));
+        var fort = Catapult("fort", null, 0);
         Tagged(Object("fortWall", fort, typeof(SpriteRenderer), typeof(BoxCollider2D), "size", new Vector2(4.5f, 0.4f)), "FortWall");
         Tagged(At(Object("leftFortTower", fort, typeof(SpriteRenderer), typeof(BoxCollider2D), "size", new Vector2(0.8f, 0.8f)), -2.2f, 0), "FortTower");
         Tagged(At(Object("rightFortTower", fort, typeof(SpriteRenderer), typeof(BoxCollider2D), "size", new Vector2(0.8f, 0.8f)), 2.2f, 0), "FortTower");
-        foreach (var (name, x) in new[] { ("leftCatapult", -1.2f), ("rightCatapult", 1.2f) })
-            Tagged(At(Object(name, fort, typeof(Animator), "controller", Assets.Catapult(), typeof(SpriteRenderer),
-                typeof(CircleCollider2D), "radius", 4f, typeof(Catapult), "spread", 0.3f, "dmg", 3), x, -0.3f), "Untagged", RangeLayer);
+        Catapult("leftCatapult", fort, -1.2f);
+        Catapult("rightCatapult", fort, 1.2f);
         return fort;
     }
 

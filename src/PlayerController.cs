@@ -222,6 +222,8 @@ public class PlayerController : MonoBehaviour {
             }
         } else if(level == 3) {
             character.StatInit();
+            // CharacterInit copied the experience before StatInit loaded the saved amount.
+            _exp = character.CurrentExp;
             ResetStats();
 
             HudText = Instantiate(Resources.Load<HUDText>("Prefabs/HUDText"));
