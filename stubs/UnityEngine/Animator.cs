@@ -20,7 +20,6 @@ namespace UnityEngine
         internal AnimatorStateInfo(AnimatorState state) { this.state = state; }
 
         public bool IsTag(string tag) => state.tag == tag;
-        public bool IsName(string name) => state.name == name;
     }
 
     /// <summary>A state: it loops while length is 0, else moves to next when length has run.</summary>

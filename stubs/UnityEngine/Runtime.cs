@@ -66,8 +66,6 @@ namespace UnityEngine
         /// <summary>Every error and exception logged so far, for a host or test to read.</summary>
         public static readonly List<string> Errors = new List<string>();
 
-        public static void Log(object message) => Console.WriteLine(message);
-
         public static void LogError(object message)
         {
             Errors.Add(message.ToString());
@@ -92,7 +90,6 @@ namespace UnityEngine
 
         public static void Save() => File.WriteAllLines(Path, values.Select(p => p.Key + "\t" + p.Value));
 
-        public static bool HasKey(string key) => values.ContainsKey(key);
         public static void SetInt(string key, int value) => values[key] = value.ToString(CultureInfo.InvariantCulture);
         public static void SetFloat(string key, float value) => values[key] = value.ToString("R", CultureInfo.InvariantCulture);
         public static int GetInt(string key) => values.TryGetValue(key, out var v) && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out var i) ? i : 0;

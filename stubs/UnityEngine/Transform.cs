@@ -30,7 +30,6 @@ namespace UnityEngine
         public Vector3 forward => rotation * Vector3.forward;
 
         public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
 
         public void Rotate(float xAngle, float yAngle, float zAngle) => rotation = rotation * Quaternion.Euler(xAngle, yAngle, zAngle);
 
