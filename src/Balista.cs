@@ -46,15 +46,13 @@ public class Balista : MonoBehaviour, IPoolObject
 		hp = health;
 		animator = GetComponent<Animator>();
 		rend = GetComponent<SpriteRenderer>();
+		animator.GetBehaviour<StateMachineEvent>().OnStateEntered += delegate {
+			StartCoroutine(CreateProjectile());
+		};
 	}
 
 	private void OnEnable()
 	{
-		// A new handler is added on every enable and never removed, so reused ballistas get more
-		// handlers.
-		animator.GetBehaviour<StateMachineEvent>().OnStateEntered += delegate {
-			StartCoroutine(CreateProjectile());
-		};
 		animator.SetBool("dead", false);
 		float a = 1.0f;
 		rend.color = new Color(rend.color.r, rend.color.g, rend.color.b, a);

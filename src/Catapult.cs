@@ -17,12 +17,6 @@ public class Catapult : MonoBehaviour, IPoolObject
     {
         animator = GetComponent<Animator>();
         rend = GetComponent<SpriteRenderer>();
-    }
-
-    private void OnEnable()
-    {
-        // Lower objects draw in front. For example, y = -2 gives order 50 and y = 2 gives -50.
-        rend.sortingOrder = Mathf.RoundToInt(-transform.position.y / 4 * 100);
         // The stone is launched when the animator enters the state carrying StateMachineEvent,
         // which keeps the shot in step with the animation.
         animator.GetBehaviour<StateMachineEvent>().OnStateEntered += (Animator a, AnimatorStateInfo si, int li) =>
@@ -40,6 +34,12 @@ public class Catapult : MonoBehaviour, IPoolObject
             spawned.transform.rotation = new Quaternion(0, 0, dir.z, dir.w);
             MasterAudio.PlaySoundAndForget("catapult.reload");
         };
+    }
+
+    private void OnEnable()
+    {
+        // Lower objects draw in front. For example, y = -2 gives order 50 and y = 2 gives -50.
+        rend.sortingOrder = Mathf.RoundToInt(-transform.position.y / 4 * 100);
     }
 
     private void OnTriggerStay2D(Collider2D collision)

@@ -99,13 +99,13 @@ public class Character : ScriptableObject
         // This must run after ShiftExp is loaded.
         ExpToLevel = ExpToLevelUp[ShiftExp, 0];
 
-        Damage.Init();
-        CritChance.Init();
-        CritDmg.Init();
-        MovementSpeed.Init();
-        AttackDelay.Init();
-        Evasion.Init();
-        Intelligence.Init();
+        Damage.LoadStat(CharacterName + "Damage");
+        CritChance.LoadStat(CharacterName + "CritChance");
+        CritDmg.LoadStat(CharacterName + "CritDmg");
+        MovementSpeed.LoadStat(CharacterName + "MovementSpeed");
+        AttackDelay.LoadStat(CharacterName + "AttackDelay");
+        Evasion.LoadStat(CharacterName + "Evasion");
+        Intelligence.LoadStat(CharacterName + "Intelligence");
         ProjectileAmount.Init();
     }
 

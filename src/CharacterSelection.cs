@@ -122,10 +122,7 @@ public class CharacterSelection : MonoBehaviour
         randomButton.onClick.Add(new EventDelegate(() =>
                                                                                     {
                                                                                         randomButton.defaultColor = new Color(1f, 1f, 1f);
-                                                                                        // Rounding a float in 0 to 2 gives 0 and 2 about a
-                                                                                        // quarter of the time each and 1 about half, so the
-                                                                                        // builder is picked twice as often as the others.
-                                                                                        int randomIndex = Mathf.RoundToInt(Random.Range(0f, 2f));
+                                                                                        int randomIndex = Random.Range(0, 3);
                                                                                         switch (randomIndex)
                                                                                         {
                                                                                             default:

@@ -19,6 +19,14 @@ public class StatisticFormScript : MonoBehaviour
     private void OnEnable()
     {
         GameManager.Instance.StateManager.SetGameOnPause();
+    }
+
+    /// <summary>
+    /// Filled after the frame's updates: the screen opens inside the HP change, before the score
+    /// takes its last penalty.
+    /// </summary>
+    private void LateUpdate()
+    {
         // Keys are result_ plus the lower-case GameResult name, e.g. result_heroicdeath.
         resultLabel.text = Localization.Get("result_" + EventManagerScript.gameResult.ToString().ToLower());
         statisticLabel.text = string.Format(Localization.Get("statistic"), PlayerController.Instance.Score, EventManagerScript.TotalKills, EventManagerScript.TotalWaveNumber, EventManagerScript.TotalDeaths, EventManagerScript.TotalMaxCombo, EventManagerScript.TotalHits, EventManagerScript.TotalProjectiles, EventManagerScript.TotalSkillUse, EventManagerScript.TotalSuperSkillUse);

@@ -202,6 +202,7 @@ public class BattleTests : Game
         Assert.Equal(GameState.Pause, State);
         Assert.Equal("Defeat", Text("resultLabel"));
         var statistics = Text("statisticLabel");
+        Assert.StartsWith("Score: " + PlayerPrefs.GetInt("LastScore") + " |", statistics);
 
         Do("tap backToMenuButton", "wait 0.1");
         Assert.True(Active("mainScreen"));

@@ -118,6 +118,13 @@ public class MenuTests : Game
         Assert.False(Active("randomDesc"));
         Assert.Equal("Archer", Text("nameLabel"));
         Assert.Equal(1f, Hero.scoreModifer);
+
+        Relaunch();
+        UnityEngine.Random.InitState(5);
+        Do("tap playButton", "wait 0.6", "tap randomButton", "tap chooseButton", "wait 1.2");
+        Assert.Equal("Builder", Hero.Class.name);
+        Assert.Equal(3f, Hero.Class.Damage.Value);
+        Assert.Equal(2.75f, Hero.Class.MovementSpeed.Value);
     }
 
     [Fact]

@@ -37,6 +37,10 @@ public class SkillTests : Game
             Assert.True(g.IsDead);
         }
         Until(() => !ballista.activeSelf, 1);
+        Hero.SP = 150;
+        Do("wait 1", "sounds", "tap skillButton");
+        Assert.True(ballista.activeSelf);
+        Assert.Contains("sound ballista.shot x19", Do("wait 5.5", "sounds"));
 
         Relaunch();
         Battle("wizardButton");
