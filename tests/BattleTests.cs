@@ -147,12 +147,12 @@ public class BattleTests : Game
         Assert.Equal(1f, Hero.GetComponent<SpriteRenderer>().color.a);
         goblin = Goblins()[0];
         goblin.transform.position = Hero.transform.position + new Vector3(0, 0.3f);
-        int score = Hero.Score;
+        int score = Hero.Score, kills = EventManagerScript.TotalKills;
         Do("wait 0.1");
         Assert.Equal(8, Hero.HP);
         Assert.True(goblin.IsDead);
-        // The hero hears the touch first and turns invincible, so the goblin counts its kill.
-        Assert.Equal(score - 100 + 10, Hero.Score);
+        Assert.Equal(score - 100, Hero.Score);
+        Assert.Equal(kills, EventManagerScript.TotalKills);
     }
 
     [Fact]

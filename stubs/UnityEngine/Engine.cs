@@ -168,10 +168,10 @@ namespace UnityEngine
             var go = new GameObject(source.name) { layer = source.layer, tag = source.tag, active = source.active };
             map[source] = go;
             map[source.transform] = go.transform;
+            if (parent != null) go.transform.SetParent(parent);
             go.transform.localPosition = source.transform.localPosition;
             go.transform.rotation = source.transform.rotation;
             go.transform.localScale = source.transform.localScale;
-            if (parent != null) go.transform.SetParent(parent);
             foreach (var c in source.components.Where(c => !(c is Transform) && !c.destroyed))
             {
                 var copy = (Component)Activator.CreateInstance(c.GetType(), true);
@@ -260,7 +260,7 @@ namespace UnityEngine
         public static void Frame(float realSeconds)
         {
             Time.Advance(realSeconds);
-            Physics2D.Step();
+            if (Time.deltaTime > 0) Physics2D.Step();
             foreach (var mb in Behaviours())
                 if (!mb.started && mb.enabled && mb.gameObject.activeInHierarchy)
                 {
@@ -295,7 +295,8 @@ namespace UnityEngine
             foreach (var go in objects.Where(g => g.transform.parent == null && !g.kept && !g.prefab).ToList())
                 DestroyNow(go);
             Build(Scenes[index]);
-            foreach (var mb in Behaviours()) Send(mb, "OnLevelWasLoaded", index);
+            foreach (var mb in Behaviours())
+                if (mb.enabled && mb.gameObject.activeInHierarchy) Send(mb, "OnLevelWasLoaded", index);
         }
     }
 

@@ -1,6 +1,6 @@
 // Stand-in for Unity's 2D physics: trigger colliders only. Enabled colliders on active objects
 // overlap as boxes and circles at their transform's position; the start of an overlap sends
-// OnTriggerEnter2D to both objects, each later step of it OnTriggerStay2D.
+// OnTriggerEnter2D to both objects, the later-made one first, each later step of it OnTriggerStay2D.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -78,8 +78,8 @@ namespace UnityEngine
                     if (!Live(a) || !Live(b) || !Overlap(a, b)) continue;
                     now.Add((a, b));
                     string message = touching.Contains((a, b)) ? "OnTriggerStay2D" : "OnTriggerEnter2D";
-                    Engine.SendMessage(a.gameObject, message, b);
-                    if (Live(a) && Live(b)) Engine.SendMessage(b.gameObject, message, a);
+                    Engine.SendMessage(b.gameObject, message, a);
+                    if (Live(a) && Live(b)) Engine.SendMessage(a.gameObject, message, b);
                 }
             touching = now;
         }
