@@ -83,7 +83,7 @@ namespace UnityEngine
                 mb.awoken = true;
                 Send(mb, "Awake");
             }
-            if (mb.enabled && !mb.live && mb.gameObject.activeInHierarchy)
+            if (!mb.live && mb.isActiveAndEnabled)
             {
                 mb.live = true;
                 Send(mb, "OnEnable");
@@ -262,19 +262,19 @@ namespace UnityEngine
             Time.Advance(realSeconds);
             if (Time.deltaTime > 0) Physics2D.Step();
             foreach (var mb in Behaviours())
-                if (!mb.started && mb.enabled && mb.gameObject.activeInHierarchy)
+                if (!mb.started && mb.isActiveAndEnabled)
                 {
                     mb.started = true;
                     Send(mb, "Start");
                 }
             foreach (var mb in Behaviours())
-                if (mb.enabled && mb.gameObject.activeInHierarchy) Send(mb, "Update");
+                if (mb.isActiveAndEnabled) Send(mb, "Update");
             foreach (var c in coroutines.ToList()) c.Step();
             coroutines.RemoveAll(c => c.done);
             foreach (var a in World().SelectMany(g => g.components.OfType<Animator>()).ToList())
                 if (a.isActiveAndEnabled) a.Tick(Time.deltaTime);
             foreach (var mb in Behaviours())
-                if (mb.enabled && mb.gameObject.activeInHierarchy) Send(mb, "LateUpdate");
+                if (mb.isActiveAndEnabled) Send(mb, "LateUpdate");
             SpriteRenderer.UpdateVisibility();
             EndOfFrame();
         }
@@ -296,7 +296,7 @@ namespace UnityEngine
                 DestroyNow(go);
             Build(Scenes[index]);
             foreach (var mb in Behaviours())
-                if (mb.enabled && mb.gameObject.activeInHierarchy) Send(mb, "OnLevelWasLoaded", index);
+                if (mb.isActiveAndEnabled) Send(mb, "OnLevelWasLoaded", index);
         }
     }
 
