@@ -12,8 +12,6 @@ public class ComboWidgetScript : MonoBehaviour
     {
         this.comboLabel.gameObject.SetActive(false);
         this.comboLabel.text = "Combo x0";
-        // Subscribed on enable but only removed in OnDestroy, so disabling and enabling again adds
-        // a second subscription.
         EventManagerScript.ComboValueChanged += OnComboValueChanged;
     }
 
@@ -29,7 +27,7 @@ public class ComboWidgetScript : MonoBehaviour
         }
     }
 
-    private void OnDestroy()
+    private void OnDisable()
     {
         EventManagerScript.ComboValueChanged -= OnComboValueChanged;
     }

@@ -104,11 +104,11 @@ public class EnemyClass : MonoBehaviour, IPoolObject
                 else if (stateInfo.IsTag("death"))
                 {
                     MasterAudio.FireCustomEvent(StopStepEvent, transform.position);
+                    this.Death();
 
                     // The death animation is drawn 0.35 lower than the walk position.
                     transform.position = new Vector3(transform.position.x, (transform.position.y - 0.35f));
                     Animator.speed = 1.0f;
-                    this.Death();
                 }
             };
 
@@ -365,6 +365,7 @@ public class EnemyClass : MonoBehaviour, IPoolObject
 
     void OnDestroy()
     {
-        Destroy(this.HudText);
+        if (this.HudText != null)
+            Destroy(this.HudText.gameObject);
     }
 }

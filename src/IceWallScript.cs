@@ -90,6 +90,7 @@ public class IceWallScript : MonoBehaviour, IPoolObject
                 goblin.GetComponent<Animator>().speed = 1f;
             }
         }
+        goblins.Clear();
     }
     private void OnTriggerEnter2D(Collider2D collision)
     {

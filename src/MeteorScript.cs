@@ -11,6 +11,7 @@ public class MeteorScript : MonoBehaviour, IPoolObject
     private float yPosStart, xPos;
     private Animator animator;
     private SpriteRenderer rend;
+    private bool exploded;
     private void OnLevelWasLoaded(int level)
     {
         if (level == 1) gameObject.SetActive(false);
@@ -20,15 +21,16 @@ public class MeteorScript : MonoBehaviour, IPoolObject
     {
         animator = GetComponent<Animator>();
         rend = GetComponent<SpriteRenderer>();
-    }
-
-    private void OnEnable()
-    {
         // The meteor hides itself when the animator leaves the state carrying StateMachineEvent.
         animator.GetBehaviour<StateMachineEvent>().OnStateExited += (Animator a, AnimatorStateInfo si, int li) =>
         {
             gameObject.SetActive(false);
         };
+    }
+
+    private void OnEnable()
+    {
+        exploded = false;
         // The start point is random within x [-4.3, 5.5] and y [3.7, 8.5].
         yPosStart = Random.Range(3.7f, 8.5f);
         xPos = Random.Range(-4.3f, 5.5f);
@@ -45,8 +47,9 @@ public class MeteorScript : MonoBehaviour, IPoolObject
             // The meteor falls 0.15 units per frame, so the 3-unit drop takes 20 frames.
             transform.position -= transform.up * 0.15f;
         }
-        else
+        else if (!exploded)
         {
+            exploded = true;
             animator.SetTrigger("explosion");
             MasterAudio.PlaySoundAndForget("wizard.ultimate.hits");
         }

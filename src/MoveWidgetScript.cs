@@ -11,10 +11,9 @@ public class MoveWidgetScript : MonoBehaviour
     [SerializeField] private UIButton moveRightButton;
 
     /// <summary>
-    /// Handlers are added in OnEnable with no removal, so each re-enable adds another copy of each
-    /// handler; they write the same value so the result is the same.
+    /// Handlers are added once, in Awake.
     /// </summary>
-    private void OnEnable()
+    private void Awake()
     {
         moveLeftButton.GetComponent<UIEventTrigger>().onPress.Add(new EventDelegate(() =>
                                                                                     {

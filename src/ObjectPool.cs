@@ -42,6 +42,7 @@ public class ObjectPool : MonoBehaviour
 		for(int i = 0; i < poolCapacity; i ++)
 		{
 			var go = Instantiate(poolObject);
+			go.SetActive(false);
 			go.transform.SetParent(transform);
 			_pool.Add(go);
 		}

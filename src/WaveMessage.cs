@@ -31,7 +31,7 @@ public class WaveMessage : MonoBehaviour
                // Rewinds the fade so the next number fades in again from the start.
                _waveText.GetComponent<TweenAlpha>().ResetToBeginning();
                
-               if (i == 0)
+               if (i == 1)
                     MasterAudio.FireCustomEvent("PlayBattleThemeBattle", transform.position);
 
           }

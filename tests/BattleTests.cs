@@ -71,6 +71,7 @@ public class BattleTests : Game
         Assert.True(Active("comboLabel"));
         Until(() => !Active("comboLabel"), 2.5f);
         Assert.Equal(1, EventManagerScript.ComboValue);
+        Assert.Single(All("HUDText"));
     }
 
     [Fact]
@@ -99,10 +100,12 @@ public class BattleTests : Game
         Until(() => Goblins().Any());
         Goblins()[0].transform.position = new Vector3(3, -0.5f);
         Until(() => Hero.HP == 9, 1);
+        Do("sounds");
         Crush(fort);
         Assert.Equal(1f, GameObject.Find("_progressBar").GetComponent<UISlider>().value);
         Assert.True(Active("blick"));
         Assert.Equal(new[] { "Not bad!", "3", "2", "1", "WAVE 2" }, Texts("_waveText", 7.5f));
+        Assert.Contains("event PlayBattleThemeBattle x1", Do("sounds"));
         Assert.True(Active("rewardForm"));
         Assert.Equal("Wave 2", Text("_progressLabel"));
         Assert.Equal(0f, GameObject.Find("_progressBar").GetComponent<UISlider>().value);
