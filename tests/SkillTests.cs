@@ -109,7 +109,8 @@ public class SkillTests : Game
         goblin = Goblin();
         goblin.transform.position = meteors[0].transform.position + new Vector3(0, 0.17f);
         Until(() => goblin.IsDead, 0.3f);
-        Assert.Contains("sound wizard.ultimate.hits x5", Until(() => All("meteor").Count == 0, 2) + Do("sounds"));
+        Until(() => All("meteor").Count == 0, 2);
+        Assert.Contains("sound wizard.ultimate.hits x5", Do("sounds"));
     }
 
     [Fact]
