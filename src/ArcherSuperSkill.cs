@@ -10,17 +10,17 @@ public class ArcherSuperSkill : Ability {
         PlayerController.Instance.SP -= PlayerController.Instance.SuperSkillCost;
 
         EventManagerScript.TotalSuperSkillUse++;
-        for (float num = 35f; num >= -35f; num -= 17.5f)
+        for (float angle = 35f; angle >= -35f; angle -= 17.5f)
 		{
-			PlayerProjectile component = PoolManager.Instance.PlayerProjectilesPool.Object.GetComponent<PlayerProjectile>();
-			component.gameObject.SetActive(true);
-			component.SuperArrow = true;
-			component.Dmg = 100f;
+			PlayerProjectile projectile = PoolManager.Instance.PlayerProjectilesPool.Object.GetComponent<PlayerProjectile>();
+			projectile.gameObject.SetActive(true);
+			projectile.SuperArrow = true;
+			projectile.Dmg = 100f;
 			// Rotate adds to the pooled object's current rotation, so the angle relies on the pool
 			// handing back unrotated objects.
-			component.transform.Rotate(0f, 0f, num);
-			component.transform.position = new Vector3(player.position.x + 0.2f, player.position.y + 2f);
-			component.transform.localScale = Vector3.one;
+			projectile.transform.Rotate(0f, 0f, angle);
+			projectile.transform.position = new Vector3(player.position.x + 0.2f, player.position.y + 2f);
+			projectile.transform.localScale = Vector3.one;
 		}
 
         MasterAudio.PlaySoundAndForget("ultimate");

@@ -10,34 +10,34 @@ public class BuilderSuperSkill : Ability
         PlayerController.Instance.SP -= PlayerController.Instance.SuperSkillCost;
 
         EventManagerScript.TotalSuperSkillUse++;
-        GameObject gameObject = GameObject.Find("wall");
-		GameObject gameObject2 = GameObject.Find("leftTower");
-		GameObject gameObject3 = GameObject.Find("rightTower");
-		if (gameObject != null && gameObject.activeInHierarchy)
+        GameObject wall = GameObject.Find("wall");
+		GameObject leftTower = GameObject.Find("leftTower");
+		GameObject rightTower = GameObject.Find("rightTower");
+		if (wall != null && wall.activeInHierarchy)
 		{
-			gameObject.SetActive(false);
+			wall.SetActive(false);
 		}
-		if (gameObject2 != null && gameObject2.activeInHierarchy)
+		if (leftTower != null && leftTower.activeInHierarchy)
 		{
-			gameObject2.SetActive(false);
+			leftTower.SetActive(false);
 		}
-		if (gameObject3 != null && gameObject3.activeInHierarchy)
+		if (rightTower != null && rightTower.activeInHierarchy)
 		{
-			gameObject3.SetActive(false);
+			rightTower.SetActive(false);
 		}
-		GameObject gameObject4 = PoolManager.Instance.FortPool.Object;
-		gameObject4.SetActive(true);
-		gameObject4.transform.position = player.position + 2.25f * player.up;
+		GameObject fort = PoolManager.Instance.FortPool.Object;
+		fort.SetActive(true);
+		fort.transform.position = player.position + 2.25f * player.up;
 		// Fort x is clamped to -2.75 through 3.9 so it stays within the play area.
-		float num = -2.75f;
-		float num2 = 3.9f;
-		if (gameObject4.transform.position.x < num)
+		float leftPs = -2.75f;
+		float rightPs = 3.9f;
+		if (fort.transform.position.x < leftPs)
 		{
-			gameObject4.transform.position = new Vector2(num, gameObject4.transform.position.y);
+			fort.transform.position = new Vector2(leftPs, fort.transform.position.y);
 		}
-		else if (gameObject4.transform.position.x > num2)
+		else if (fort.transform.position.x > rightPs)
 		{
-			gameObject4.transform.position = new Vector2(num2, gameObject4.transform.position.y);
+			fort.transform.position = new Vector2(rightPs, fort.transform.position.y);
 		}
         DarkTonic.MasterAudio.MasterAudio.PlaySoundAndForget("building");
     }
