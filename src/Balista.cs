@@ -54,8 +54,7 @@ public class Balista : MonoBehaviour, IPoolObject
 	private void OnEnable()
 	{
 		animator.SetBool("dead", false);
-		float a = 1.0f;
-		rend.color = new Color(rend.color.r, rend.color.g, rend.color.b, a);
+		rend.color = new Color(rend.color.r, rend.color.g, rend.color.b, 1.0f);
 		rend.sortingOrder = Mathf.RoundToInt(-(transform.position.y / 4f) * 100f);
 		StartCoroutine(Shoot());
 		StartCoroutine(Blink());
@@ -127,7 +126,7 @@ public class Balista : MonoBehaviour, IPoolObject
 		for (int i = 0; i < 14; i++)
 		{
 			rend.color = new Color(rend.color.r, rend.color.g, rend.color.b, alpha);
-			alpha = ((!alpha.Equals(1f)) ? 1f : 0.6f);
+			alpha = alpha.Equals(1f) ? 0.6f : 1f;
 			yield return new WaitForSeconds(0.25f);
 		}
 		isBlinking = false;
