@@ -47,7 +47,7 @@ public class CharacterSelection : MonoBehaviour
         // These locals are captured by all the handlers below and overwritten on each click, so
         // they only ever hold the last hero clicked.
         string name = "none";
-        string ablitityDesc = "none";
+        string abilityDesc = "none";
         string _class = "none";
         int i = 0;
         // Starts the match: battle music and ambience fire first, the state switches to in
@@ -80,12 +80,12 @@ public class CharacterSelection : MonoBehaviour
                                                                                         characterAnim.gameObject.transform.localPosition = new Vector2(0, -35);
                                                                                         i = 0;
                                                                                         name = chars[i].name;
-                                                                                        ablitityDesc = chars[i].SkillsDesc;
+                                                                                        abilityDesc = chars[i].SkillsDesc;
                                                                                         _class = chars[i].CharacterClass;
                                                                                         // A hero picked by hand scores at the normal rate;
                                                                                         // only the random choice gets a bonus.
                                                                                         PlayerController.Instance.scoreModifer = 1f;
-                                                                                        ButtonChoose(archerButton, i, name, ablitityDesc, _class);
+                                                                                        ButtonChoose(archerButton, i, name, abilityDesc, _class);
                                                                                     }));
         builderButton.onClick.Add(new EventDelegate(() =>
                                                                                     {
@@ -98,10 +98,10 @@ public class CharacterSelection : MonoBehaviour
                                                                                         characterAnim.gameObject.transform.localPosition = new Vector2(70, -269);
                                                                                         i = 1;
                                                                                         name = chars[i].name;
-                                                                                        ablitityDesc = chars[i].SkillsDesc;
+                                                                                        abilityDesc = chars[i].SkillsDesc;
                                                                                         _class = chars[i].CharacterClass;
                                                                                         PlayerController.Instance.scoreModifer = 1f;
-                                                                                        ButtonChoose(builderButton, i, name, ablitityDesc, _class);
+                                                                                        ButtonChoose(builderButton, i, name, abilityDesc, _class);
                                                                                     }));
         wizardButton.onClick.Add(new EventDelegate(() =>
                                                                                     {
@@ -114,10 +114,10 @@ public class CharacterSelection : MonoBehaviour
                                                                                         characterAnim.gameObject.transform.localPosition = new Vector2(9, -183);
                                                                                         i = 2;
                                                                                         name = chars[i].name;
-                                                                                        ablitityDesc = chars[i].SkillsDesc;
+                                                                                        abilityDesc = chars[i].SkillsDesc;
                                                                                         _class = chars[i].CharacterClass;
                                                                                         PlayerController.Instance.scoreModifer = 1f;
-                                                                                        ButtonChoose(wizardButton, i, name, ablitityDesc, _class);
+                                                                                        ButtonChoose(wizardButton, i, name, abilityDesc, _class);
                                                                                     }));
         randomButton.onClick.Add(new EventDelegate(() =>
                                                                                     {

@@ -150,16 +150,16 @@ public class PlayerController : MonoBehaviour {
     [HideInInspector]
     public bool isBlinking;
 
-    bool _isisInvincible;
+    bool _isInvincible;
     [HideInInspector]
     public bool isInvincible {
         get {
-            return _isisInvincible;
+            return _isInvincible;
         }
         set {
-            _isisInvincible = value;
+            _isInvincible = value;
 
-            OnInvincibilityChanged(_isisInvincible);
+            OnInvincibilityChanged(_isInvincible);
         }
     }
 
