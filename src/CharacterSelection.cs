@@ -201,7 +201,7 @@ public class CharacterSelection : MonoBehaviour
         int _currentExp = PlayerPrefs.GetInt(name + "_expCurrent");
         // The saved shift picks the row of ExpToLevelUp; column 0 is the experience needed for the
         // next level.
-        int _expToLvl = (int)chars[cn].ExpToLevelUp[PlayerPrefs.GetInt(chars[cn].CharacterName + "_expToLvlShift"), 0];
+        int _expToLvl = chars[cn].ExpToLevelUp[PlayerPrefs.GetInt(chars[cn].CharacterName + "_expToLvlShift"), 0];
         expLabel.text = string.Format(Localization.Get("exp"), _currentExp, _expToLvl);
         
     }

@@ -306,7 +306,7 @@ public class WaveManager : MonoBehaviour
 
 		// The float holds a whole number, so exact comparison works; the next wave starts on the
 		// death that reaches the wave size.
-		if(_goblinsInWave.Equals((float)DeadEnemies)) 
+		if(_goblinsInWave.Equals(DeadEnemies)) 
 			StartCoroutine(StartNewWave());
 	}
 
