@@ -40,7 +40,7 @@ public class EventManagerScript : MonoBehaviour
 
     void OnLevelWasLoaded(int level)
     {
-        if (level != 3)
+        if (level != (int)Levels.Game)
             return;
     }
 

@@ -16,7 +16,7 @@ public class LoadSceneManager : MonoBehaviour
         dots = 0;
         StartCoroutine(ChangeLable());
 
-        AsyncOperation async = SceneManager.LoadSceneAsync(3);
+        AsyncOperation async = SceneManager.LoadSceneAsync((int)Levels.Game);
         yield return async;
     }
 

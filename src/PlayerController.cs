@@ -220,7 +220,7 @@ public class PlayerController : MonoBehaviour {
                 Animator.runtimeAnimatorController = null;
                 StopAllCoroutines();
             }
-        } else if(level == 3) {
+        } else if(level == (int)Levels.Game) {
             character.StatInit();
             // CharacterInit copied the experience before StatInit loaded the saved amount.
             _exp = character.CurrentExp;

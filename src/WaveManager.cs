@@ -53,7 +53,7 @@ public class WaveManager : MonoBehaviour
 	void OnLevelWasLoaded(int level)
 	{
 		// The hero's HP is reset only after this scene's OnEnable, so the first wave's HP is taken here.
-		if(level == 3)
+		if(level == (int)Levels.Game)
 			_prevHP = PlayerController.Instance.HP;
 	}
 
